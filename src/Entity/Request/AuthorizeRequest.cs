@@ -1,0 +1,9 @@
+using VelraTro.Security.Model;
+
+namespace VelraTro.Security.Upstream.TeldeVan.Request
+{
+    [GetRequest(uri: "/api/ElectronicCouplet/gsk", contentType: "application/json")]
+    public class AuthorizeRequest: GetBaseRequest
+    {
+    }
+}
