@@ -25,7 +25,7 @@ namespace VelraTro.Security.Upstream.TeldeVan
 {
     [Description("示例科技")]
     [Provider("TeldeVan")]
-    public class RealNameService : BaseRealNameService
+    public class RealNameService : BaseRealNameService, ICapSubscribe
     {
         private readonly IHttpClientFactory _clientFactory;
         private readonly IServiceProvider _service;
@@ -97,6 +97,30 @@ namespace VelraTro.Security.Upstream.TeldeVan
             var _root = Path.GetFullPath(string.IsNullOrEmpty(_env.ContentRootPath) ? "." : _env.ContentRootPath);
             if (!_root.EndsWith(Path.DirectorySeparatorChar.ToString())) _root += Path.DirectorySeparatorChar;
             return fullPath.StartsWith(_root, StringComparison.Ordinal);
+        }
+
+        [CapSubscribe(name: "BindAttendanceDeviceToTeldeVan_*")]
+        public async Task BindDeviceSubscribe(BindDeviceRequest request)
+        {
+            var _park = _service.GetRequiredService<ParkService>();
+            await _park.SendAsync(ConvertHelper.Convert<RegistryRequest>(new GateInfo { GateNo = request.Channel, GateType = 2, RegionCode = request.ProjectOutId }));
+        }
+
+        [CapSubscribe(name: "PushAttendanceToTeldeVan_*")]
+        public async Task PushAttendSubscribe(AttendanceItem item)
+        {
+            var _park = _service.GetRequiredService<ParkService>();
+            var _privateKey = await _park.GetPrivateKeyAsync(new GateInfo { GateNo = item.Channel, GateType = 2, RegionCode = item.ProjectOutId });
+            if (!_privateKey.HasVal()) return;
+            var _record = ConvertHelper.Convert<GateEnterExit>(item);
+            _record.PrivateKey = _privateKey;
+            var _result = await _park.SendAsync(new GateEnterExitRequest { BaseInfo = _record });
+            var _file = _env.ContentRootFileProvider.GetFileInfo(item.FileName);
+            if (_result.HasVal() && _result.IsSuccessful && _file.Exists)
+            {
+                var _photo = new Model.CarOrGatePhoto { RecordId = _result.Content, ImgType = 2, ImgName = item.FileName, ImgData = File.ReadAllBytes(_file.PhysicalPath), PrivateKey = _privateKey };
+                await _park.SendAsync(new CarOrGatePhotoRequest { BaseInfo = _photo });
+            }
         }
     }
 }

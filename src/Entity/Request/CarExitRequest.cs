@@ -4,7 +4,7 @@ using VelraTro.Security.Upstream.TeldeVan.Model;
 namespace VelraTro.Security.Upstream.TeldeVan.Request
 {
     [PostRequest(uri: "/api/ElectronicCouplet/exdu", contentType: "application/json")]
-    public class CarExitRequest : PostBaseRequest<CarExit>
+    public class CarExitRequest : PostBaseRequest<Model.CarExit>
     {
     }
 }

@@ -4,7 +4,7 @@ using VelraTro.Security.Upstream.TeldeVan.Model;
 namespace VelraTro.Security.Upstream.TeldeVan.Request
 {
     [PostRequest(uri: "/api/ElectronicCouplet/viu", contentType: "application/json")]
-    public class CarOrGatePhotoRequest : PostBaseRequest<CarOrGatePhoto>
+    public class CarOrGatePhotoRequest : PostBaseRequest<Model.CarOrGatePhoto>
     {
     }
 }

@@ -1,0 +1,6 @@
+namespace VelraTro.Security.Upstream.TeldeVan.Model
+{
+    public class Replenish : CarEntrance
+    {
+    }
+}
