@@ -16,7 +16,7 @@ namespace VelraTro.Security.Upstream.TeldeVan.Model
 
         public int RegionType => RegionCode.Split(new[] { ',', '，' }, StringSplitOptions.RemoveEmptyEntries)[0].ToInt();
 
-        public string RegionNo => RegionCode.Split(new[] { ',', '，' }, StringSplitOptions.RemoveEmptyEntries)[1].ToString();
+        public string RegionNo => RegionCode.Split(new[] { ',', '，' }, StringSplitOptions.RemoveEmptyEntries)[1];
 
         [NotParameter]
         [JsonIgnore]

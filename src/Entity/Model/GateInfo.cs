@@ -13,6 +13,6 @@ namespace VelraTro.Security.Upstream.TeldeVan.Model
 
         public int RegionType => RegionCode.Split(new[] { ',', '，' }, StringSplitOptions.RemoveEmptyEntries)[0].ToInt();
 
-        public string RegionNo => RegionCode.Split(new[] { ',', '，' }, StringSplitOptions.RemoveEmptyEntries)[1].ToString();
+        public string RegionNo => RegionCode.Split(new[] { ',', '，' }, StringSplitOptions.RemoveEmptyEntries)[1];
     }
 }
