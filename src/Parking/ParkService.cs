@@ -20,7 +20,7 @@ using VelraTro.Common.DEncrypt;
 namespace VelraTro.Security.Upstream.TeldeVan
 {
     [Description("示例科技")]
-    [Provider("TeldeVan")]
+    [Provider(ProviderName)]
     public partial class ParkService : IUpstreamParkService
     {
         internal const string ProviderName = "TeldeVan";

@@ -24,7 +24,7 @@ using VelraTro.Common.DEncrypt;
 namespace VelraTro.Security.Upstream.TeldeVan
 {
     [Description("示例科技")]
-    [Provider("TeldeVan")]
+    [Provider(ParkService.ProviderName)]
     public class RealNameService : BaseRealNameService, ICapSubscribe
     {
         private readonly IHttpClientFactory _clientFactory;
